@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.IO;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace DriveD
+{
+    public class Animator
+    {
+        public Dictionary<String, List<Texture2D>> Animations = new Dictionary<string, List<Texture2D>>();
+        public Texture2D Texture
+        {
+            get
+            {
+                return temptxtr;
+            }
+        }
+        int framenum = 0;
+        public Texture2D Hitbox;
+        Game1 ContentLoader = Program.game;
+        public String Current
+        {
+            get
+            {
+                return CurrAction;
+            }
+        }
+        private String CurrAction;
+        public Texture2D temptxtr;
+        public String Basedir;
+        /// <summary>
+        /// defines animator enescapsulation
+        /// </summary>
+        /// <param name="BaseFolder"> add base folder that contains subfolders defining actions</param>
+        public Animator(String BaseFolder)
+        {
+            Basedir = BaseFolder;
+            
+            try
+            {
+                foreach (String Directories in Directory.GetDirectories("../../../../Content/" + BaseFolder))
+                {
+                    List<Texture2D> tempTexture = new List<Texture2D>();
+                    
+                    string txtName = "";
+                    String k = BaseFolder;
+
+                    
+                    foreach (String x in Directory.GetFiles(Directories))
+                    {
+                        
+                        txtName = x.Substring((("../../../../Content/" + BaseFolder)).Length + 1, Directories.Length - x.IndexOf("\\") - 1);
+                        string[] asdf = x.Substring(Directories.Length + 1).Split('.');
+                        string filename = asdf[0];
+
+                        tempTexture.Add(ContentLoader.Content.Load<Texture2D>(k + "\\" + txtName + "\\" + filename ));
+                    }
+
+                    Animations.Add(txtName, tempTexture);
+                    
+                    CurrAction = txtName;
+                    
+                    temptxtr = Animations[CurrAction][framenum];
+
+                }
+
+            }
+            catch (Exception e)
+            {
+                temptxtr = ContentLoader.Content.Load<Texture2D>("bees-3");
+                
+            }
+            Hitbox = ContentLoader.Content.Load<Texture2D>("bees-3");
+
+        }
+        /// <summary>
+        /// changes animation
+        /// </summary>
+        /// <param name="str"> new action string </param>
+        public void ChangeAnim(String str)
+        {
+            CurrAction = str;
+            framenum = 0;
+            
+        }
+        /// <summary>
+        /// goes to next frame
+        /// </summary>
+        public void UpdateAnim()
+        {
+            if(framenum +  1 >= Animations[CurrAction].Count)
+            {
+                framenum = 0;
+            }
+            else
+            {
+                framenum++;
+            }
+            temptxtr = Animations[CurrAction][framenum];
+        }
+    }
+}

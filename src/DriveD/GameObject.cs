@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Content;
+
+namespace DriveD
+{
+    public class GameObject
+    {
+        public string name{get; set;}
+        public Animator anim;
+        public Texture2D Image { get { return anim.Texture; } }
+        protected bool FacingLeft = false;
+        protected float a, d;
+        public virtual Vector2 Centerpos { get { return new Vector2(a + Image.Width / 2, d + Image.Height / 2); } }
+        public Vector2 posmod { get; protected set; }
+        public GameObject(int X, int Y, string ObjName, string BaseDirectory)
+        {
+            name = ObjName;
+            anim = new Animator(BaseDirectory);
+            a = X; d = Y;
+        }
+        public GameObject(string ObjName, string BaseDirectory)
+        {
+            name = ObjName;
+            anim = new Animator(BaseDirectory);
+            a = 0; d = 0;
+        }
+        public void Kill(List<GameObject> L, List<CollidableObject> K)
+        {
+            Program.game.UpdateRemove(this);
+            if (this is CollidableObject)
+            {
+                K.Remove((CollidableObject)this);
+            }
+        }
+        public virtual void Update(Input Inp, List<CollidableObject> L)
+        {
+        }
+        public virtual void Draw(SpriteBatch b)
+        {
+            if (FacingLeft) b.Draw(Image, Position, null, null, null, 0, null, Color.White, SpriteEffects.FlipHorizontally, 0);
+            else
+            {
+                b.Draw(Image, Position, Color.White);
+            }
+        }
+        public void Animate()
+        {
+            anim.UpdateAnim();
+        }
+        public virtual void Move(Vector2 Movement)
+        {
+            posmod = Movement;
+            a += posmod.X;
+            d += posmod.Y;
+        }
+        public Vector2 Position { get { return new Vector2(a, d); } }
+    }
+}
