@@ -39,7 +39,7 @@ namespace DriveD
         }
         public virtual void Draw(SpriteBatch b)
         {
-            if (FacingLeft) b.Draw(Image, Position, null, null, null, 0, null, Color.White, SpriteEffects.FlipHorizontally, 0);
+            if (FacingLeft) b.Draw(Image, Position, null, Color.White, 0, Vector2.Zero, Vector2.One, SpriteEffects.FlipHorizontally, 0);
             else
             {
                 b.Draw(Image, Position, Color.White);

@@ -275,7 +275,7 @@ namespace DriveD
         {
             if (InvincibleFrames > 0)
             {
-                if (FacingLeft) b.Draw(Image, null, DestRect, null, null, 0, null, Color.White, SpriteEffects.FlipHorizontally, 0);
+                if (FacingLeft) b.Draw(Image, DestRect, null, Color.White, 0, Vector2.Zero, SpriteEffects.FlipHorizontally, 0);
                 else
                 {
                     b.Draw(Image, DestRect, Color.White);
@@ -291,7 +291,7 @@ namespace DriveD
             {
                 if (InvincibleFrames % 2 == 0)
                 {
-                    if (FacingLeft) b.Draw(Image, null, DestRect, null, null, 0, null, Color.White, SpriteEffects.FlipHorizontally, 0);
+                    if (FacingLeft) b.Draw(Image, DestRect, null, Color.White, 0, Vector2.Zero, SpriteEffects.FlipHorizontally, 0);
                     else
                     {
                         b.Draw(Image, DestRect, Color.White);
@@ -302,7 +302,7 @@ namespace DriveD
             }
             else
             {
-                if (FacingLeft) b.Draw(Image, null, DestRect, null, null, 0, null, Color.White, SpriteEffects.FlipHorizontally, 0);
+                if (FacingLeft) b.Draw(Image, DestRect, null, Color.White, 0, Vector2.Zero, SpriteEffects.FlipHorizontally, 0);
                 else
                 {
                     b.Draw(Image, DestRect, Color.White);

@@ -51,7 +51,7 @@ namespace DriveD
                     foreach (String x in Directory.GetFiles(Directories))
                     {
                         
-                        txtName = x.Substring((("../../../../Content/" + BaseFolder)).Length + 1, Directories.Length - x.IndexOf("\\") - 1);
+                        txtName = Path.GetFileName(Directories);
                         string[] asdf = x.Substring(Directories.Length + 1).Split('.');
                         string filename = asdf[0];
 

@@ -78,11 +78,11 @@ namespace DriveD
         {
             if (!FacingLeft)
             {
-                b.Draw(Image, Position, null, null, Origin, Theta, new Vector2(0.5f, 0.5f), Color.White, SpriteEffects.None, 0);
+                b.Draw(Image, Position, null, Color.White, Theta, Origin, new Vector2(0.5f, 0.5f), SpriteEffects.None, 0);
             }
             else
             {
-                b.Draw(Image, Position, null, null, Origin, Theta, new Vector2(0.5f, 0.5f), Color.White, SpriteEffects.FlipVertically, 0);
+                b.Draw(Image, Position, null, Color.White, Theta, Origin, new Vector2(0.5f, 0.5f), SpriteEffects.FlipVertically, 0);
             }
         }
 

@@ -34,11 +34,11 @@ namespace DriveD
             temp = temp / MovementDir.Length();
             if (!FacingLeft)
             {
-                b.Draw(Image, new Vector2(Hitboxes[0].X + Hitboxes[0].Width / 2, Hitboxes[0].Y + Hitboxes[0].Height / 2), null, null, Origin, Theta, new Vector2(0.5f, 0.5f), Color.White, SpriteEffects.None, 0);
+                b.Draw(Image, new Vector2(Hitboxes[0].X + Hitboxes[0].Width / 2, Hitboxes[0].Y + Hitboxes[0].Height / 2), null, Color.White, Theta, Origin, new Vector2(0.5f, 0.5f), SpriteEffects.None, 0);
             }
             else
             {
-                b.Draw(Image, Position, null, null, null, (float)(Theta + Math.PI), new Vector2(0.5f, 0.5f), Color.White, SpriteEffects.None, 0);
+                b.Draw(Image, Position, null, Color.White, (float)(Theta + Math.PI), Vector2.Zero, new Vector2(0.5f, 0.5f), SpriteEffects.None, 0);
             }
 
         }

@@ -263,7 +263,7 @@ namespace DriveD
                     }
                     if (Inp.KeyPressed(Keys.I))
                     {
-                        Game.Add(new Pickup(x-32, y-32, "Pickup", "pickup"));
+                        Game.Add(new Pickup(x-32, y-32, "pickup", "Pickup"));
                     }
                     break;
 

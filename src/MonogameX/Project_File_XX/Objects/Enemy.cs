@@ -31,7 +31,7 @@ namespace DriveD
             }
             else
             {
-                b.Draw(Image, null, Hitboxes[0], null, null, 0.0f, null, Color.White, SpriteEffects.FlipHorizontally, 0f);
+                b.Draw(Image, Hitboxes[0], null, Color.White, 0.0f, Vector2.Zero, SpriteEffects.FlipHorizontally, 0f);
             }
         }
 
@@ -99,7 +99,7 @@ namespace DriveD
             {
                 if (Program.game.R.Next(30) == 4)
                 {
-                    Program.game.UpdateAdd(new Pickup((int)Position.X - 32, (int)Position.Y - 32, "Pickup", "pickup"));
+                    Program.game.UpdateAdd(new Pickup((int)Position.X - 32, (int)Position.Y - 32, "pickup", "Pickup"));
                 }
                 Kill(Program.game.Scene, L);
             }
