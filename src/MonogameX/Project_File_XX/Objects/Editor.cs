@@ -165,8 +165,7 @@ namespace DriveD
                         
                         if(CurrRect != new Rectangle(-100, -100, 0, 0))
                         {
-                            LevelStuff.Add(new CollidableObject(CurrRect.X, CurrRect.Y, "Wall", "Wall", new List<Rectangle>() { CurrRect }));
-                            DrawStuff.Add(new CollidableObject(CurrRect.X, CurrRect.Y, "Wall", "Wall", new List<Rectangle>() { CurrRect }));
+                            Game.Add(new CollidableObject(CurrRect.X, CurrRect.Y, "Wall", "Wall", new List<Rectangle>() { CurrRect }));
                         }
                         
                         held = false;
@@ -302,8 +301,7 @@ namespace DriveD
 
                         if (CurrRect != new Rectangle(-100, -100, 0, 0))
                         {
-                            LevelStuff.Add(new CollidableObject(CurrRect.X, CurrRect.Y, "Wall", "Wall", new List<Rectangle>() { CurrRect }));
-                            DrawStuff.Add(new CollidableObject(CurrRect.X, CurrRect.Y, "Wall", "Wall", new List<Rectangle>() { CurrRect }));
+                            Game.Add(new CollidableObject(CurrRect.X, CurrRect.Y, "Wall", "Wall", new List<Rectangle>() { CurrRect }));
                         }
                     }
                     break;
@@ -343,8 +341,7 @@ namespace DriveD
 
                         if (CurrRect != new Rectangle(-100, -100, 0, 0))
                         {
-                            LevelStuff.Add(new CollidableObject(CurrRect.X, CurrRect.Y, "Wall", "Wall", new List<Rectangle>() { CurrRect }));
-                            DrawStuff.Add(new CollidableObject(CurrRect.X, CurrRect.Y, "Wall", "Wall", new List<Rectangle>() { CurrRect }));
+                            Game.Add(new CollidableObject(CurrRect.X, CurrRect.Y, "Wall", "Wall", new List<Rectangle>() { CurrRect }));
                         }
                     }
                     break;
@@ -384,8 +381,7 @@ namespace DriveD
 
                         if (CurrRect != new Rectangle(-100, -100, 0, 0))
                         {
-                            LevelStuff.Add(new CollidableObject(CurrRect.X, CurrRect.Y, "Wall", "Wall", new List<Rectangle>() { CurrRect }));
-                            DrawStuff.Add(new CollidableObject(CurrRect.X, CurrRect.Y, "Wall", "Wall", new List<Rectangle>() { CurrRect }));
+                            Game.Add(new CollidableObject(CurrRect.X, CurrRect.Y, "Wall", "Wall", new List<Rectangle>() { CurrRect }));
                         }
                     }
                     break;
@@ -424,8 +420,7 @@ namespace DriveD
 
                         if (CurrRect != new Rectangle(-100, -100, 0, 0))
                         {
-                            LevelStuff.Add(new CollidableObject(CurrRect.X, CurrRect.Y, "Wall", "Wall", new List<Rectangle>() { CurrRect }));
-                            DrawStuff.Add(new CollidableObject(CurrRect.X, CurrRect.Y, "Wall", "Wall", new List<Rectangle>() { CurrRect }));
+                            Game.Add(new CollidableObject(CurrRect.X, CurrRect.Y, "Wall", "Wall", new List<Rectangle>() { CurrRect }));
                         }
                     }
                     break;
@@ -471,7 +466,7 @@ namespace DriveD
                         }
                         foreach (var l in ObjectsToDelete)
                         {
-                            Game.UpdateRemove(l);
+                            Game.Remove(l);
                         }
                     }
                     break;
