@@ -950,7 +950,6 @@ namespace DriveD
         // loads based on path and places the player at the given location
         public void LoadScene(string SceneDir, Vector2 Location)
         {
-            try
             {
 
                 int n = 0;
@@ -1044,7 +1043,6 @@ namespace DriveD
                 Add(coll);
                 Remove(coll);
             }
-            catch { }
         }
 
         // Same as above but places the player in the middle of the screen
