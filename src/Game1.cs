@@ -1113,6 +1113,24 @@ namespace DriveD
                 {
                     Add(Wand);
                 }
+
+                if (str[0] == "Pickup")
+                {
+
+                    int x = 300;
+                    int y = 300;
+
+                    Int32.TryParse(str[1], out x);
+                    Int32.TryParse(str[2], out y);
+
+
+                    if (str[3] == "WIN")
+                    {
+                        Add(new Pickup(x, y));
+                    }
+                    else Add(new Pickup(x, y, str[4], str[3]));
+
+                }
             }
 
             CollidableObject coll = new CollidableObject(-100, -100, "This is a lazy bugfix", "Do not step on snek", new List<Rectangle> { new Rectangle(-100, -100, 2, 2) });
