@@ -467,7 +467,8 @@ namespace DriveD
                     {
                         if (Inp.KeyPressed(k))
                         {
-                            if (k.ToString().Contains("D") && k.ToString().Length > 1) s += k.ToString()[1].ToString();
+                            if (k == Keys.OemMinus) s += "-";
+                            else if (k.ToString().Contains("D") && k.ToString().Length > 1) s += k.ToString()[1].ToString();
                             else s += k.ToString();
                         }
                         if (Inp.KeyPressed(Keys.Enter))
