@@ -106,9 +106,14 @@ namespace DriveD.Tests
             }
         }
 
-        public static void Xdotool(string arguments)
+        public static string Xdotool(string arguments)
         {
-            using (Process p = Process.Start("xdotool", arguments)) p.WaitForExit();
+            using (Process p = Process.Start(new ProcessStartInfo("xdotool", arguments) { RedirectStandardOutput = true }))
+            {
+                string output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return output.Trim();
+            }
         }
 
         static string XName(Keys k)
@@ -223,8 +228,8 @@ namespace DriveD.Tests
             var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "DriveD.dll") + "\"") { WorkingDirectory = Folder(folder) };
             using (Process game = Process.Start(start))
             {
-                Xdotool("search --sync --onlyvisible --pid " + game.Id);
-                Xdotool("mousemove 700 400");
+                string window = Xdotool("search --sync --onlyvisible --pid " + game.Id).Split('\n')[0];
+                Xdotool("windowfocus --sync " + window);
                 Xdotool("keydown " + key);
                 Thread.Sleep(300);
                 Xdotool("keyup " + key);
