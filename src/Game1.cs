@@ -951,12 +951,15 @@ namespace DriveD
         // loads based on path and places the player at the given location
         public void LoadScene(string SceneDir, Vector2 Location)
         {
+            // a room never saved throws here, before the scene is emptied, for NextRoom to catch
+            string[] files = Directory.GetFiles("Content/" + SceneDir);
+            try
             {
 
                 int n = 0;
                 DrawStuff = new List<GameObject>();
                 LevelStuff = new List<CollidableObject>();
-                foreach (string fileEntry in Directory.GetFiles("Content/" + SceneDir))
+                foreach (string fileEntry in files)
                 {
                     StreamReader Read = new StreamReader(fileEntry);
                     string l = Read.ReadLine();
@@ -1044,6 +1047,7 @@ namespace DriveD
                 Add(coll);
                 Remove(coll);
             }
+            catch { }
         }
 
         // Same as above but places the player in the middle of the screen
