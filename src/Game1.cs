@@ -310,11 +310,11 @@ namespace DriveD
                     foreach (string sa in L)
                     {
                         // keeps list accurate
-                        if (ALLROOMSINFLOOR.Count <= Int32.Parse(L[4].ToString()))
+                        if (ALLROOMSINFLOOR.Count <= Int32.Parse(sa[4].ToString()))
                         {
                             ALLROOMSINFLOOR.Add(new List<List<GameObject>> { Loadscene(sa) });
                         }
-                        else ALLROOMSINFLOOR[Int32.Parse(L[4].ToString())].Add(Loadscene(sa));
+                        else ALLROOMSINFLOOR[Int32.Parse(sa[4].ToString())].Add(Loadscene(sa));
                     }
                 }
 
@@ -322,7 +322,7 @@ namespace DriveD
             catch
             {
                 // saves scene if emtpy
-                SaveScene("ROOM00");
+                if (!Directory.Exists("Content/ROOM00")) SaveScene("ROOM00");
             }
 
             
@@ -454,7 +454,7 @@ namespace DriveD
                         // saves as name, switches back, needs return
                         if (Inp.KeyPressed(Keys.Enter))
                         {
-                            SaveScene(s);
+                            if (s != "") SaveScene(s);
                             CurrentState = States.Editor;
                             break;
                         }
@@ -860,7 +860,7 @@ namespace DriveD
                        
                        r.Add(new Rectangle(Int32.Parse(str[offset]), Int32.Parse(str[offset + 1]), Int32.Parse(str[offset + 2]), Int32.Parse(str[offset + 3])));
                         // increments until list is over
-                        if (str.Length > n + offset + 5) offset +=5;
+                        if (str.Length > n + offset + 5) offset +=4;
                         // breaks out otherwise from while
                         else break;
                         
@@ -978,7 +978,7 @@ namespace DriveD
 
                             r.Add(new Rectangle(Int32.Parse(str[offset]), Int32.Parse(str[offset + 1]), Int32.Parse(str[offset + 2]), Int32.Parse(str[offset + 3])));
 
-                            if (str.Length > n + offset + 5) offset += 5;
+                            if (str.Length > n + offset + 5) offset += 4;
                             else break;
                                
                         }
@@ -1053,6 +1053,8 @@ namespace DriveD
         // Same as above but places the player in the middle of the screen
         public void LoadScene(string SceneDir)
         {
+            // a name never saved, or none, leaves the scene as it is
+            if (SceneDir == "" || !Directory.Exists("Content/" + SceneDir)) return;
             int n = 0;
             DrawStuff = new List<GameObject>();
             LevelStuff = new List<CollidableObject>();
@@ -1080,7 +1082,7 @@ namespace DriveD
                     {
 
                         r.Add(new Rectangle(Int32.Parse(str[offset]), Int32.Parse(str[offset + 1]), Int32.Parse(str[offset + 2]), Int32.Parse(str[offset + 3])));
-                        if (str.Length > n + offset + 5) offset += 5;
+                        if (str.Length > n + offset + 5) offset += 4;
                         else break;
                     }
 

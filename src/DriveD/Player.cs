@@ -262,7 +262,7 @@ namespace DriveD
             }
             try
             {
-                Program.game.LoadScene("ROOM" + (int)RoomPos.X + "" + (int)RoomPos.Y, new Vector2(752, 432));
+                Program.game.LoadScene("ROOM" + (int)RoomPos.X + "" + (int)RoomPos.Y, P);
             }
             catch
             {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -65,6 +66,8 @@ namespace DriveD.Tests
             Editor();
             Drag(400, 300, 500, 380);
             Assert.Contains(new Rectangle(400, 300, 100, 80), WallBoxes());
+            Drag(500, 580, 400, 500);
+            Assert.Contains(new Rectangle(400, 500, 100, 80), WallBoxes());
 
             // a tile's corner is the cursor's, 5 pixels up and left of the mouse
             Press(Keys.D2);
@@ -110,6 +113,21 @@ namespace DriveD.Tests
             Enemy enemy = Assert.Single(All<Enemy>());
             Assert.Equal(new Vector2(500, 400), enemy.Position);
             Assert.Equal(new Rectangle(500, 400, 60, 70), enemy.Hitboxes[0]);
+
+            // with the player deleted, an enemy placed then waits for him when the room is tried
+            Room(Game1.States.Gameplay);
+            PlayerAt(1200, 700);
+            Press(Keys.M, Keys.Enter, Keys.D0);
+            Click(1210, 710);
+            Assert.DoesNotContain(ThePlayer, Program.game.Scene);
+            Press(Keys.B);
+            MouseTo(500, 400);
+            Press(Keys.K);
+            KeyDown(Keys.RightAlt);
+            Frame();
+            KeyUp(Keys.RightAlt);
+            Frame(3);
+            Assert.Equal(new Vector2(500, 400), Assert.Single(All<Enemy>()).Position);
         });
 
         [Fact]
@@ -165,12 +183,19 @@ namespace DriveD.Tests
             Assert.Contains("CollidableObject|400|300|Wall|Wall|400|300|100|80|", saved);
             Assert.Contains("Player|1200|700|Player|Player", saved);
             Assert.Contains("Wand|", saved);
+
+            // no name: back to the editor, nothing written beside the game's content
+            Press(Keys.S, Keys.Enter);
+            Assert.Equal(Game1.States.Editor, Program.game.CurrentState);
+            Assert.Empty(Directory.GetFiles("Content"));
         });
 
         [Fact]
         public void Load_LTypedNameAndEnterLoadEveryKindOfObjectSaved() => game.Run(() =>
         {
-            Editor(Wall(400, 300, 100, 80), Enemy(600, 300, 0), new Door(2, "portal", 732, 32), new Pickup(800, 500, "pickup", "Pickup"), new Pickup(900, 500));
+            Rectangle second = new Rectangle(140, 100, 20, 20);
+            Editor(Wall(400, 300, 100, 80), Enemy(600, 300, 0), new Door(2, "portal", 732, 32), new Pickup(800, 500, "pickup", "Pickup"), new Pickup(900, 500),
+                new CollidableObject(100, 100, "Wall", "Wall", new List<Rectangle> { new Rectangle(100, 100, 20, 20), second }));
             Program.game.SaveScene("T-18");
             Editor();
             Press(Keys.L, Keys.T, Keys.OemMinus, Keys.D1, Keys.D8, Keys.Enter);
@@ -181,6 +206,12 @@ namespace DriveD.Tests
             Assert.Equal((2, new Vector2(732, 32)), (door.placement, door.Position));
             Assert.Equal(new Vector2(800, 500), Assert.Single(All<Pickup>(), p => p.name == "Pickup").Position);
             Assert.Equal(new Vector2(900, 500), Assert.Single(All<Pickup>(), p => p.name == "WIN").Position);
+            Assert.Contains(second, WallBoxes());
+
+            // a name never saved: back to the editor with the room as it was
+            Press(Keys.L, Keys.N, Keys.O, Keys.N, Keys.E, Keys.Enter);
+            Assert.Equal(Game1.States.Editor, Program.game.CurrentState);
+            Assert.Contains(second, WallBoxes());
         });
 
         [Fact]

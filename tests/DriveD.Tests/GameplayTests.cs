@@ -85,6 +85,18 @@ namespace DriveD.Tests
             for (int i = 0; i < 60 && Program.game.Scene.Contains(enemy); i++) Frame();
             Assert.DoesNotContain(enemy, Program.game.Scene);
             Assert.DoesNotContain(bullet, Program.game.Scene);
+
+            // an enemy at the muzzle: the bullet starts inside it and hurts it once, 7 of its last 10
+            Enemy close = Enemy(735, 400, 0);
+            Room(Game1.States.Gameplay, close);
+            close.TakeDamage(0, 90);
+            Frame(15);
+            Button(true);
+            Frame();
+            Button(false);
+            Frame(5);
+            Assert.Empty(All<Bullet>());
+            Assert.Contains(close, Program.game.Scene);
         });
 
         [Fact]
@@ -211,7 +223,8 @@ namespace DriveD.Tests
         public void Doors_LeadToTheSavedRoomNextInTheirDirection() => game.Run(() =>
         {
             Player player = ThePlayer;
-            Room(Game1.States.Gameplay, Enemy(300, 600, 0));
+            Rectangle second = new Rectangle(140, 100, 20, 20);
+            Room(Game1.States.Gameplay, Enemy(300, 600, 0), new CollidableObject(100, 100, "Wall", "Wall", new List<Rectangle> { new Rectangle(100, 100, 20, 20), second }));
             Program.game.SaveScene("ROOM01");
             Room(Game1.States.Gameplay, new Door(2, "portal", 732, 200));
             player.RoomPos = Vector2.Zero;
@@ -219,6 +232,10 @@ namespace DriveD.Tests
             Hold(Keys.W, 10);
             Assert.Equal(new Vector2(0, 1), player.RoomPos);
             Assert.Contains(player, Program.game.Scene);
+            // through the top door, in at the bottom of ROOM01, still walking up
+            Assert.Equal(752, player.Position.X);
+            Assert.InRange(player.Position.Y, 570, 600);
+            Assert.Contains(Program.game.Scene.OfType<CollidableObject>(), c => c.name == "Wall" && c.Hitboxes.Contains(second));
             // ROOM01's enemy, from its saved place on its way to the player
             Assert.InRange(Vector2.Distance(Assert.Single(All<Enemy>()).Position, new Vector2(300, 600)), 0, 50);
             Assert.Empty(All<Door>());

@@ -64,7 +64,7 @@ namespace DriveD
 
         public Arm.guns currentGun = guns.StartingGun;
 
-        public Arm(guns Gun, Vector2  Position, string Basedir) : base((int)Position.X, (int)Position.Y, "Arm", "Arm")
+        public Arm(guns Gun, Vector2  Position, string Basedir) : this((Player)Program.game.GetObjectWithName("Player"), Position, Basedir)
         {
             currentGun = Gun;
         }

@@ -76,6 +76,7 @@ namespace DriveD
                                 {
                                     y.TakeDamage(0, Damage);
                                     this.G.UpdateRemove(this);
+                                    return;
                                 }
                                 if(y.name == "Wall")
                                 {
@@ -89,6 +90,7 @@ namespace DriveD
                                 {
                                     y.TakeDamage(0, Damage);
                                     this.G.UpdateRemove(this);
+                                    return;
                                 }
                                 if (y.name == "Wall")
                                 {

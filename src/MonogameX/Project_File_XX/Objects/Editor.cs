@@ -1,3 +1,4 @@
+using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -165,6 +166,7 @@ namespace DriveD
                         
                         if(CurrRect != new Rectangle(-100, -100, 0, 0))
                         {
+                            CurrRect = new Rectangle(Math.Min(CurrRect.Left, CurrRect.Right), Math.Min(CurrRect.Top, CurrRect.Bottom), Math.Abs(CurrRect.Width), Math.Abs(CurrRect.Height));
                             Game.Add(new CollidableObject(CurrRect.X, CurrRect.Y, "Wall", "Wall", new List<Rectangle>() { CurrRect }));
                         }
                         

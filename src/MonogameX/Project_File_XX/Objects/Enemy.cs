@@ -142,7 +142,7 @@ namespace DriveD
             
             
             
-            SafeSmartAIMove(L);
+            if (player != null) SafeSmartAIMove(L);
         }
         public virtual void SafeSmartAIMove(List<CollidableObject> c)
         {
