@@ -35,8 +35,8 @@ namespace DriveD
         }
         public void Changepos(int X, int Y)
         {
-            a = X;
-            d = Y;
+            posX = X;
+            posY = Y;
         }
         private Vector2 Origin;
         private Player player;

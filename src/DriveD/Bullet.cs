@@ -104,13 +104,13 @@ namespace DriveD
                 if (!horizontal.Intersects(Game1.BackgroundSize)) G.UpdateRemove(this);
                 if (!vertical.Intersects(Game1.BackgroundSize)) G.UpdateRemove(this);
 
-                a += posmod.X;
-                d += posmod.Y;
+                posX += posmod.X;
+                posY += posmod.Y;
             }
             for (int c = 0; c < Hitboxes.Count; c++)
             {
 
-                Hitboxes[c] = new Rectangle((int)(base.a), (int)(base.d), Hitboxes[c].Width, Hitboxes[c].Height);
+                Hitboxes[c] = new Rectangle((int)posX, (int)posY, Hitboxes[c].Width, Hitboxes[c].Height);
             }
             
         }

@@ -11,8 +11,8 @@ namespace DriveD
     {
         protected CollidableObject(int X, int Y, string ObjName, string BaseDirectory): base(ObjName, BaseDirectory)
         {
-            a = X;
-            d = Y;
+            posX = X;
+            posY = Y;
         }
         protected int InvincibleFrames;
         protected int ObjWidth;
@@ -23,7 +23,7 @@ namespace DriveD
         {
             get
             {
-                return new Vector2(a + ObjWidth / 2, d + ObjHeight / 2);
+                return new Vector2(posX + ObjWidth / 2, posY + ObjHeight / 2);
             }
         }
 
@@ -42,8 +42,8 @@ namespace DriveD
             ObjHeight = 0;
             ObjWidth = 0;
             
-            a = X;
-            d = Y;
+            posX = X;
+            posY = Y;
             Hitboxes = hitboxes;
             foreach(Rectangle Box in Hitboxes)
             {
@@ -66,8 +66,8 @@ namespace DriveD
         /// <param name="ObjHeight">height of collidable object on screen</param>
         public CollidableObject(Vector2 CenterPoint, int ObjWidth, int ObjHeight, List<Rectangle> H,string ObjName, string BaseDirectory): base(ObjName, BaseDirectory)
         {
-            a = CenterPoint.X - ObjWidth / 2;
-            d = CenterPoint.Y - ObjHeight / 2;
+            posX = CenterPoint.X - ObjWidth / 2;
+            posY = CenterPoint.Y - ObjHeight / 2;
             Vector2 Test = Centerpos;
             Hitboxes = H;
 
@@ -154,13 +154,13 @@ namespace DriveD
                 if (!horizontal.Intersects(Game1.BackgroundSize)) posmod = new Vector2(0, posmod.Y);
                 if (!vertical.Intersects(Game1.BackgroundSize)) posmod = new Vector2(posmod.X, 0);
 
-                a += (int)posmod.X;
-                d += (int)posmod.Y;
+                posX += (int)posmod.X;
+                posY += (int)posmod.Y;
             }
             for (int c = 0; c < Hitboxes.Count; c++)
             {
 
-                Hitboxes[c] = new Rectangle((int)(base.a), (int)(base.d), Hitboxes[c].Width, Hitboxes[c].Height);
+                Hitboxes[c] = new Rectangle((int)posX, (int)posY, Hitboxes[c].Width, Hitboxes[c].Height);
             }
 
 

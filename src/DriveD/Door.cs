@@ -19,8 +19,8 @@ namespace DriveD
         Game1 game = Program.game;
         public Door(int place, String basedirectory, int x, int y): base(x, y, "Door", basedirectory, new List<Rectangle>())
         {
-            a = x;
-            d = y;
+            posX = x;
+            posY = y;
             Hitboxes.Add(new Rectangle(x, y, 100, 100));
             placement = place;
 

@@ -25,8 +25,8 @@ namespace DriveD
         {
             EditorTexture = Game.Content.Load<Texture2D>("White");
             held = false;
-            a = Mouse.GetState().Position.X;
-            d = Mouse.GetState().Position.Y;
+            posX = Mouse.GetState().Position.X;
+            posY = Mouse.GetState().Position.Y;
             Cursor = new Rectangle(x-5, y+5, 10, 10);
 
         }
@@ -50,14 +50,14 @@ namespace DriveD
         {
             get
             {
-                a = Mouse.GetState().Position.X; return (int)a;
+                posX = Mouse.GetState().Position.X; return (int)posX;
             }
         }
         protected int y
         {
             get
             {
-                d = Mouse.GetState().Position.Y;return (int)d;
+                posY = Mouse.GetState().Position.Y;return (int)posY;
             }
         }
         public Vector2 Position

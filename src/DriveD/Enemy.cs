@@ -77,12 +77,12 @@ namespace DriveD
                 if (!HitR.Intersects(Game1.BackgroundSize))  posmod = new Vector2((0), (posmod.Y));
                 if (!HitD.Intersects(Game1.BackgroundSize)) posmod = new Vector2((posmod.X), (0));
                 
-                a += (int)posmod.X; d += (int)posmod.Y;
+                posX += (int)posmod.X; posY += (int)posmod.Y;
                 
             }
             for (int i = 0; i < Hitboxes.Count; i++)
             {
-                Hitboxes[i] = new Rectangle((int)a, (int)d, Hitboxes[i].Width, Hitboxes[i].Height);
+                Hitboxes[i] = new Rectangle((int)posX, (int)posY, Hitboxes[i].Width, Hitboxes[i].Height);
             }
         }
 

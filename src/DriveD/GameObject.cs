@@ -11,20 +11,20 @@ namespace DriveD
         public Animator anim;
         public Texture2D Image { get { return anim.Texture; } }
         protected bool FacingLeft = false;
-        protected float a, d;
-        public virtual Vector2 Centerpos { get { return new Vector2(a + Image.Width / 2, d + Image.Height / 2); } }
+        protected float posX, posY;
+        public virtual Vector2 Centerpos { get { return new Vector2(posX + Image.Width / 2, posY + Image.Height / 2); } }
         public Vector2 posmod { get; protected set; }
         public GameObject(int X, int Y, string ObjName, string BaseDirectory)
         {
             name = ObjName;
             anim = new Animator(BaseDirectory);
-            a = X; d = Y;
+            posX = X; posY = Y;
         }
         public GameObject(string ObjName, string BaseDirectory)
         {
             name = ObjName;
             anim = new Animator(BaseDirectory);
-            a = 0; d = 0;
+            posX = 0; posY = 0;
         }
         public void Kill(List<GameObject> L, List<CollidableObject> K)
         {
@@ -52,9 +52,9 @@ namespace DriveD
         public virtual void Move(Vector2 Movement)
         {
             posmod = Movement;
-            a += posmod.X;
-            d += posmod.Y;
+            posX += posmod.X;
+            posY += posmod.Y;
         }
-        public Vector2 Position { get { return new Vector2(a, d); } }
+        public Vector2 Position { get { return new Vector2(posX, posY); } }
     }
 }

@@ -10,8 +10,8 @@ namespace DriveD
     {
         public Arm arm;
         public int dashTimer;
-        public int X { set { a = value; } }
-        public int Y { set { d = value; } }
+        public int X { set { posX = value; } }
+        public int Y { set { posY = value; } }
         public int dash;
         public Vector2 dashVector;
         bool animate = false;
@@ -29,7 +29,7 @@ namespace DriveD
                 new Rectangle(X + 8, Y + 24, 16, 36) };
                 Hitboxes = rectangles;  RoomPos = new Vector2(0, 0);
                 ObjWidth = 32; ObjHeight = 64;
-            DestRect = new Rectangle((int)a - 16, (int)d - 4, 64, 80);
+            DestRect = new Rectangle((int)posX - 16, (int)posY - 4, 64, 80);
         }
         public override void TakeDamage(int inv, int Dmg)
         {
@@ -97,26 +97,26 @@ namespace DriveD
                 Hitboxes[x] = new Rectangle(Hitboxes[x].X + (int)posmod.X, Hitboxes[x].Y + (int)posmod.Y, Hitboxes[x].Width, Hitboxes[x].Height);
             }
             DestRect.Location = new Point(DestRect.Location.X + (int)posmod.X, DestRect.Location.Y + (int)posmod.Y);
-            a += (int)posmod.X;
-            d += (int)posmod.Y;
+            posX += (int)posmod.X;
+            posY += (int)posmod.Y;
         }
         public override void Update(Input Inp, List<CollidableObject> L)
         {
-            if (!(Hitboxes[0].Y == d))
+            if (!(Hitboxes[0].Y == posY))
             {
                 Hitboxes = new List<Rectangle>() { 
 
-                new Rectangle((int)a, (int)d, 32, 24), 
-                new Rectangle((int)a + 8, (int)d + 24, 16, 36) };
+                new Rectangle((int)posX, (int)posY, 32, 24), 
+                new Rectangle((int)posX + 8, (int)posY + 24, 16, 36) };
             }
-            if (!(Hitboxes[0].X == a))
+            if (!(Hitboxes[0].X == posX))
             {
                 Hitboxes = new List<Rectangle>() { 
 
-                new Rectangle((int)a, (int)d, 32, 24), 
-                new Rectangle((int)a + 8, (int)d + 24, 16, 36) };
+                new Rectangle((int)posX, (int)posY, 32, 24), 
+                new Rectangle((int)posX + 8, (int)posY + 24, 16, 36) };
             }
-            DestRect = new Rectangle((int)a - 16, (int)d - 4, 64, 80);
+            DestRect = new Rectangle((int)posX - 16, (int)posY - 4, 64, 80);
             if (Inp.KeyPressed(Keys.K))
             {
             }
