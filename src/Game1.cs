@@ -41,7 +41,7 @@ namespace DriveD
 
 
         // text typed in while naming or loading a scene
-        string s = "";
+        string typedName = "";
 
         // public accessor for the scene
         public List<GameObject> Scene { get { return DrawStuff; } }
@@ -83,7 +83,7 @@ namespace DriveD
         Input Inp = new Input();
 
         //player object
-        Player Testplayer;
+        Player player;
 
         // wall object
         CollidableObject TestWall;
@@ -166,14 +166,14 @@ namespace DriveD
             // sets current state
             CurrentState = States.MainMenu;
 
-            // creates a test player and enemies
-            Testplayer = new Player(600, 600, "Player", "Player");
+            // creates the player and enemies
+            player = new Player(600, 600, "Player", "Player");
             Add(new Enemy(900, 500, "Enemy", "VirusMelee", new List<Rectangle> { new Rectangle(900, 500, 60, 70) }, 4));
             Add(new Enemy(900, 600, "Enemy", "VirusMelee", new List<Rectangle> { new Rectangle(900, 600, 60, 70) }, 4));
             Add(new Enemy(900, 700, "Enemy", "VirusMelee", new List<Rectangle> { new Rectangle(900, 700, 60, 70) }, 4));
 
             // adds player to list
-            Add(Testplayer);
+            Add(player);
 
             // adds wand to scene
             Add(Wand);
@@ -185,7 +185,7 @@ namespace DriveD
             }
 
 
-            Testplayer.NextRoom(0);
+            player.NextRoom(0);
 
             base.Initialize();
         }
@@ -218,7 +218,7 @@ namespace DriveD
             else DoorID = doorid + 2;
 
 
-            Player p = Testplayer;
+            Player p = player;
 
             //clears draw and level stuff
             DrawStuff = new List<GameObject>();
@@ -267,8 +267,8 @@ namespace DriveD
             }
 
             // finally updates player object
-            Testplayer = p;
-            Add(Testplayer);
+            player = p;
+            Add(player);
         }
 
         // populates rooms, has a try catch incase a file doesn't exit
@@ -365,7 +365,7 @@ namespace DriveD
             // clears string
             if (CurrentState != States.Naming && CurrentState != States.Loading)
             {
-                s = "";
+                typedName = "";
             }
 
 
@@ -415,7 +415,7 @@ namespace DriveD
                     // controls dashing for player
                     if (Inp.KeyPressed(Keys.Space))
                     {
-                        Testplayer.Dash(new Vector2((Inp.StickPos[0] * 10), Inp.StickPos[1] * -10), 20);
+                        player.Dash(new Vector2((Inp.StickPos[0] * 10), Inp.StickPos[1] * -10), 20);
                     }
 
                     if (Keyboard.GetState().IsKeyDown(Keys.M))
@@ -442,19 +442,19 @@ namespace DriveD
                         if (Inp.KeyPressed(k))
                         {
                             // this adds the "-" char into it if pressed
-                            if (k == Keys.OemMinus) s += "-";
+                            if (k == Keys.OemMinus) typedName += "-";
                             // adds char
-                            else if (k.ToString().Contains("D") && k.ToString().Length > 1) s += k.ToString()[1].ToString();
+                            else if (k.ToString().Contains("D") && k.ToString().Length > 1) typedName += k.ToString()[1].ToString();
 
                             // appends char reguardless
-                            else s += k.ToString();
+                            else typedName += k.ToString();
 
                         }
 
                         // saves as name, switches back, needs return
                         if (Inp.KeyPressed(Keys.Enter))
                         {
-                            if (s != "") SaveScene(s);
+                            if (typedName != "") SaveScene(typedName);
                             CurrentState = States.Editor;
                             break;
                         }
@@ -467,13 +467,13 @@ namespace DriveD
                     {
                         if (Inp.KeyPressed(k))
                         {
-                            if (k == Keys.OemMinus) s += "-";
-                            else if (k.ToString().Contains("D") && k.ToString().Length > 1) s += k.ToString()[1].ToString();
-                            else s += k.ToString();
+                            if (k == Keys.OemMinus) typedName += "-";
+                            else if (k.ToString().Contains("D") && k.ToString().Length > 1) typedName += k.ToString()[1].ToString();
+                            else typedName += k.ToString();
                         }
                         if (Inp.KeyPressed(Keys.Enter))
                         {
-                            LoadScene(s);
+                            LoadScene(typedName);
                             CurrentState = States.Editor;
                             break;
                         }
@@ -509,7 +509,7 @@ namespace DriveD
                     }
                     if (Keyboard.GetState().IsKeyDown(Keys.R))
                     {
-                        Testplayer.NextRoom(0);
+                        player.NextRoom(0);
                     }
                     // main menu state
                     if (Keyboard.GetState().IsKeyDown(Keys.Back))
@@ -523,7 +523,7 @@ namespace DriveD
                     // controls dashing for player
                     if (Inp.KeyPressed(Keys.Space))
                     {
-                        Testplayer.Dash(new Vector2((Inp.StickPos[0] * 10), Inp.StickPos[1] * -10), 20);
+                        player.Dash(new Vector2((Inp.StickPos[0] * 10), Inp.StickPos[1] * -10), 20);
                     }
                     foreach (GameObject go in DrawStuff)
                     {
@@ -621,10 +621,10 @@ namespace DriveD
                     break;
 
                 case States.Loading:
-                    spriteBatch.DrawString(menuFont, s, new Vector2(500, 500), Color.White);
+                    spriteBatch.DrawString(menuFont, typedName, new Vector2(500, 500), Color.White);
                     break;
                 case States.Naming:
-                    spriteBatch.DrawString(menuFont, s, new Vector2(500, 500), Color.White);
+                    spriteBatch.DrawString(menuFont, typedName, new Vector2(500, 500), Color.White);
                     break;
 
             }
@@ -875,11 +875,11 @@ namespace DriveD
 
                     Load.Add(new Door(Int32.Parse(str[1]), str[2], Int32.Parse(str[3]), Int32.Parse(str[4])));
                 }
-                // for player, creates a new Testplayer at the saved position
+                // for player, creates a new player at the saved position
                 if (str[0] == "Player")
                 {
-                    Testplayer = new Player(Int32.Parse(str[1]), Int32.Parse(str[2]), "Player", "Player");
-                    Load.Add(Testplayer);
+                    player = new Player(Int32.Parse(str[1]), Int32.Parse(str[2]), "Player", "Player");
+                    Load.Add(player);
                 }
                 // same as collidable obj
                 if (str[0] == "Enemy")
@@ -987,9 +987,9 @@ namespace DriveD
                     }
                     if (str[0] == "Player")
                     {
-                        Testplayer.X = (int)Location.X;
-                        Testplayer.Y = (int)Location.Y;
-                        Add(Testplayer);
+                        player.X = (int)Location.X;
+                        player.Y = (int)Location.Y;
+                        Add(player);
                     }
                     if (str[0] == "Door")
                     {
@@ -1091,8 +1091,8 @@ namespace DriveD
                 }
                 if (str[0] == "Player")
                 {
-                    Testplayer.Move(new Vector2(GraphicsDevice.Viewport.Width / 2, GraphicsDevice.Viewport.Height / 2) - Testplayer.Position);
-                    Add(Testplayer);
+                    player.Move(new Vector2(GraphicsDevice.Viewport.Width / 2, GraphicsDevice.Viewport.Height / 2) - player.Position);
+                    Add(player);
                 }
                 if (str[0] == "Enemy")
                 {

@@ -14,7 +14,7 @@ namespace DriveD
         {
             get
             {
-                return temptxtr;
+                return CurrentTexture;
             }
         }
         int framenum = 0;
@@ -28,7 +28,7 @@ namespace DriveD
             }
         }
         private String CurrAction;
-        public Texture2D temptxtr;
+        public Texture2D CurrentTexture;
         public String Basedir;
         /// <summary>
         /// defines animator enescapsulation
@@ -40,7 +40,7 @@ namespace DriveD
             
             try
             {
-                foreach (String Directories in Directory.GetDirectories("../../../../Content/" + BaseFolder))
+                foreach (String ActionDirectory in Directory.GetDirectories("../../../../Content/" + BaseFolder))
                 {
                     List<Texture2D> tempTexture = new List<Texture2D>();
                     
@@ -48,11 +48,11 @@ namespace DriveD
                     String k = BaseFolder;
 
                     
-                    foreach (String x in Directory.GetFiles(Directories))
+                    foreach (String x in Directory.GetFiles(ActionDirectory))
                     {
                         
-                        txtName = Path.GetFileName(Directories);
-                        string[] asdf = x.Substring(Directories.Length + 1).Split('.');
+                        txtName = Path.GetFileName(ActionDirectory);
+                        string[] asdf = x.Substring(ActionDirectory.Length + 1).Split('.');
                         string filename = asdf[0];
 
                         tempTexture.Add(ContentLoader.Content.Load<Texture2D>(k + "\\" + txtName + "\\" + filename ));
@@ -62,14 +62,14 @@ namespace DriveD
                     
                     CurrAction = txtName;
                     
-                    temptxtr = Animations[CurrAction][framenum];
+                    CurrentTexture = Animations[CurrAction][framenum];
 
                 }
 
             }
             catch (Exception e)
             {
-                temptxtr = ContentLoader.Content.Load<Texture2D>("bees-3");
+                CurrentTexture = ContentLoader.Content.Load<Texture2D>("bees-3");
                 
             }
             Hitbox = ContentLoader.Content.Load<Texture2D>("bees-3");
@@ -98,7 +98,7 @@ namespace DriveD
             {
                 framenum++;
             }
-            temptxtr = Animations[CurrAction][framenum];
+            CurrentTexture = Animations[CurrAction][framenum];
         }
     }
 }

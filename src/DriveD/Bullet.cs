@@ -15,7 +15,7 @@ namespace DriveD
         Vector2 MovementDir;
         int Damage;
         Vector2 Origin;
-        Game1 G = Program.game;
+        Game1 Game = Program.game;
 
         public Bullet(float theta, int speed, int damage, Vector2 Path, Vector2 CenterPoint, int ObjWidth, int ObjHeight, List<Rectangle> H, string ObjName, string BaseDirectory) : base(CenterPoint, ObjWidth, ObjHeight, H, ObjName, BaseDirectory)
         {
@@ -75,12 +75,12 @@ namespace DriveD
                                 if(y is Enemy)
                                 {
                                     y.TakeDamage(0, Damage);
-                                    this.G.UpdateRemove(this);
+                                    Game.UpdateRemove(this);
                                     return;
                                 }
                                 if(y.name == "Wall")
                                 {
-                                    this.G.UpdateRemove(this);
+                                    Game.UpdateRemove(this);
                                 }
 
                             }
@@ -89,20 +89,20 @@ namespace DriveD
                                 if (y is Enemy)
                                 {
                                     y.TakeDamage(0, Damage);
-                                    this.G.UpdateRemove(this);
+                                    Game.UpdateRemove(this);
                                     return;
                                 }
                                 if (y.name == "Wall")
                                 {
-                                    this.G.UpdateRemove(this);
+                                    Game.UpdateRemove(this);
                                 }
                             }
                         }
                     }
                 }
 
-                if (!horizontal.Intersects(Game1.BackgroundSize)) G.UpdateRemove(this);
-                if (!vertical.Intersects(Game1.BackgroundSize)) G.UpdateRemove(this);
+                if (!horizontal.Intersects(Game1.BackgroundSize)) Game.UpdateRemove(this);
+                if (!vertical.Intersects(Game1.BackgroundSize)) Game.UpdateRemove(this);
 
                 posX += posmod.X;
                 posY += posmod.Y;

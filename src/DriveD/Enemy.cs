@@ -13,12 +13,12 @@ namespace DriveD
         public int Speed;
         int health = 100;
         int ANIMSPEED = 4;
-        int AnimSpeed = 0;
+        int AnimCounter = 0;
 
-        Game1 Scene = Program.game;
+        Game1 Game = Program.game;
         public Enemy(int X,int Y, string ObjName, string BaseDirectory,List<Rectangle> hitboxes,int speed) : base(X,Y,ObjName,BaseDirectory)
         {
-            player = (Player)Scene.GetObjectWithName("Player");
+            player = (Player)Game.GetObjectWithName("Player");
             Hitboxes = hitboxes;
             Speed = speed;
         }
@@ -104,14 +104,14 @@ namespace DriveD
                 Kill(Program.game.Scene, L);
             }
 
-            if (AnimSpeed >= ANIMSPEED)
+            if (AnimCounter >= ANIMSPEED)
             {
                 anim.UpdateAnim();
-                AnimSpeed = 0;
+                AnimCounter = 0;
             }
             else
             {
-                AnimSpeed++;
+                AnimCounter++;
             }
             if(posmod.X < 0)
             {
@@ -124,7 +124,7 @@ namespace DriveD
             if (player == null)
             {
                 
-                player = (Player)Scene.GetObjectWithName("Player");
+                player = (Player)Game.GetObjectWithName("Player");
                 posmod = Vector2.Zero;
             }
            

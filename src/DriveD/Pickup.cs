@@ -13,9 +13,9 @@ namespace DriveD
         Random rand = Program.game.R;
         public List<Rectangle> hitboxes = new List<Rectangle>();
         Player player;
-        int i = 3;
+        int animDelay = 3;
         int gunRand = 0;
-        public Pickup(int x, int y, string bd, string nm) : base(x, y, nm, bd, new List<Rectangle>()){
+        public Pickup(int x, int y, string BaseDirectory, string ObjName) : base(x, y, ObjName, BaseDirectory, new List<Rectangle>()){
             hitboxes.Add(new Rectangle(x, y, 64, 64));
             Hitboxes = hitboxes;
             gunRand = rand.Next(0, 2);
@@ -36,14 +36,14 @@ namespace DriveD
         }
         public override void Update(Input Inp, List<CollidableObject> L)
         {
-            if (i <= 0)
+            if (animDelay <= 0)
             {
                 anim.UpdateAnim();
-                i = 3;
+                animDelay = 3;
             }
             else
             {
-                i--;
+                animDelay--;
             }
         }
         public override void Draw(SpriteBatch b)

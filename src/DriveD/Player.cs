@@ -229,11 +229,11 @@ namespace DriveD
             }
         }
 
-        public void NextRoom(int i)
+        public void NextRoom(int placement)
         {
             Vector2 tRoomPos = RoomPos;
             Vector2 P = Vector2.Zero;
-            switch (i)
+            switch (placement)
             {
                 case 1:
                     RoomPos = RoomPos + new Vector2(-1, 0);
