@@ -31,7 +31,7 @@ namespace DriveD
             {
                 if (GO.name == s)
                 {
-                    if (s == "Player") return (Player) GO;
+                    if (s == "Player") return GO;
 
                 }
                    
@@ -218,7 +218,6 @@ namespace DriveD
             else DoorID = doorid + 2;
 
 
-            Player p = player;
 
             //clears draw and level stuff
             DrawStuff = new List<GameObject>();
@@ -229,8 +228,8 @@ namespace DriveD
             {
                 if (go is Player)
                 {
-                    p.X = (int)go.Position.X;
-                    p.Y = (int)go.Position.Y;
+                    player.X = (int)go.Position.X;
+                    player.Y = (int)go.Position.Y;
                 }
                 else
                 {
@@ -245,21 +244,21 @@ namespace DriveD
                 if (((Door)GO).placement == DoorID)
                 {
                     int displace = 110;
-                    p.X = (int)GO.Position.X;
-                    p.Y = (int)GO.Position.Y;
+                    player.X = (int)GO.Position.X;
+                    player.Y = (int)GO.Position.Y;
                     switch (DoorID)
                     {
                         case 1:
-                            p.X = displace + (int)p.Position.X;
+                            player.X = displace + (int)player.Position.X;
                             break;
                         case 2:
-                            p.Y = displace + (int)p.Position.Y;
+                            player.Y = displace + (int)player.Position.Y;
                             break;
                         case 3:
-                            p.X = (int)p.Position.X - displace;
+                            player.X = (int)player.Position.X - displace;
                             break;
                         case 4:
-                            p.Y = (int)p.Position.Y - displace;
+                            player.Y = (int)player.Position.Y - displace;
                             break;
                     }
                 }
@@ -267,7 +266,6 @@ namespace DriveD
             }
 
             // finally updates player object
-            player = p;
             Add(player);
         }
 
@@ -640,11 +638,11 @@ namespace DriveD
             {
                 if (GO is EditingWand)
                 {
-                    ((EditingWand)GO).Draw(spriteBatch);
+                    GO.Draw(spriteBatch);
                 }
                 else if (GO is Pickup)
                 {
-                    ((Pickup)GO).Draw(spriteBatch);
+                    GO.Draw(spriteBatch);
 
                     
                 }
@@ -801,13 +799,13 @@ namespace DriveD
 
                         Write.Write("Pickup" + "|");
                         // X seperator Y
-                        Write.Write(((Pickup)go).Position.X + "|");
-                        Write.Write(((Pickup)go).Position.Y + "|");
+                        Write.Write(go.Position.X + "|");
+                        Write.Write(go.Position.Y + "|");
                         // Name
-                        Write.Write(((Pickup)go).name + "|");
+                        Write.Write(go.name + "|");
 
                         // directory
-                        Write.Write(((Pickup)go).anim.Basedir + "|");
+                        Write.Write(go.anim.Basedir + "|");
 
                         Write.Flush();
                         Write.Close();
@@ -830,7 +828,6 @@ namespace DriveD
         // returns a list based on SceneDir, this allows for it to be set up as a list instead of directly drawn
         public List<GameObject> Loadscene(string SceneDir)
         {
-            int n = 0;
             List<GameObject> Load = new List<GameObject>();
 
             // for each read line
@@ -860,7 +857,7 @@ namespace DriveD
                        
                        r.Add(new Rectangle(Int32.Parse(str[offset]), Int32.Parse(str[offset + 1]), Int32.Parse(str[offset + 2]), Int32.Parse(str[offset + 3])));
                         // increments until list is over
-                        if (str.Length > n + offset + 5) offset +=4;
+                        if (str.Length > offset + 5) offset +=4;
                         // breaks out otherwise from while
                         else break;
                         
@@ -956,7 +953,6 @@ namespace DriveD
             try
             {
 
-                int n = 0;
                 DrawStuff = new List<GameObject>();
                 LevelStuff = new List<CollidableObject>();
                 foreach (string fileEntry in files)
@@ -978,7 +974,7 @@ namespace DriveD
 
                             r.Add(new Rectangle(Int32.Parse(str[offset]), Int32.Parse(str[offset + 1]), Int32.Parse(str[offset + 2]), Int32.Parse(str[offset + 3])));
 
-                            if (str.Length > n + offset + 5) offset += 4;
+                            if (str.Length > offset + 5) offset += 4;
                             else break;
                                
                         }
@@ -1055,7 +1051,6 @@ namespace DriveD
         {
             // a name never saved, or none, leaves the scene as it is
             if (SceneDir == "" || !Directory.Exists("Content/" + SceneDir)) return;
-            int n = 0;
             DrawStuff = new List<GameObject>();
             LevelStuff = new List<CollidableObject>();
             foreach (string fileEntry in Directory.GetFiles("Content/" + SceneDir))
@@ -1082,7 +1077,7 @@ namespace DriveD
                     {
 
                         r.Add(new Rectangle(Int32.Parse(str[offset]), Int32.Parse(str[offset + 1]), Int32.Parse(str[offset + 2]), Int32.Parse(str[offset + 3])));
-                        if (str.Length > n + offset + 5) offset += 4;
+                        if (str.Length > offset + 5) offset += 4;
                         else break;
                     }
 

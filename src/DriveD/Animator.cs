@@ -45,17 +45,15 @@ namespace DriveD
                     List<Texture2D> tempTexture = new List<Texture2D>();
                     
                     string txtName = "";
-                    String k = BaseFolder;
 
                     
                     foreach (String x in Directory.GetFiles(ActionDirectory))
                     {
                         
                         txtName = Path.GetFileName(ActionDirectory);
-                        string[] asdf = x.Substring(ActionDirectory.Length + 1).Split('.');
-                        string filename = asdf[0];
+                        string filename = x.Substring(ActionDirectory.Length + 1).Split('.')[0];
 
-                        tempTexture.Add(ContentLoader.Content.Load<Texture2D>(k + "\\" + txtName + "\\" + filename ));
+                        tempTexture.Add(ContentLoader.Content.Load<Texture2D>(BaseFolder + "\\" + txtName + "\\" + filename ));
                     }
 
                     Animations.Add(txtName, tempTexture);
@@ -67,7 +65,7 @@ namespace DriveD
                 }
 
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 CurrentTexture = ContentLoader.Content.Load<Texture2D>("bees-3");
                 

@@ -130,7 +130,7 @@ namespace DriveD
             path = MousePos - Position;
             NormalizedPath = path / path.Length();
             
-            FiringPoint = NormalizedPath*(float)(ArmWidth) / 1.5f + player.Centerpos;
+            FiringPoint = NormalizedPath*ArmWidth / 1.5f + player.Centerpos;
             if (Inp.click == true && fired >= FIRELIMIT)
             {
                 fired = 0;

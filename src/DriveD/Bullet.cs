@@ -30,8 +30,6 @@ namespace DriveD
 
         public override void DebugDraw(SpriteBatch b)
         {
-            float temp = Vector2.Dot(MovementDir, new Vector2(1, 0));
-            temp = temp / MovementDir.Length();
             if (!FacingLeft)
             {
                 b.Draw(Image, new Vector2(Hitboxes[0].X + Hitboxes[0].Width / 2, Hitboxes[0].Y + Hitboxes[0].Height / 2), null, Color.White, Theta, Origin, new Vector2(0.5f, 0.5f), SpriteEffects.None, 0);

@@ -68,7 +68,6 @@ namespace DriveD
         {
             posX = CenterPoint.X - ObjWidth / 2;
             posY = CenterPoint.Y - ObjHeight / 2;
-            Vector2 Test = Centerpos;
             Hitboxes = H;
 
         }

@@ -55,7 +55,7 @@ namespace DriveD
                                 if(obj is Player)
                                 {
                                     if(((Player)obj).Invincible == false)
-                                    ((Player)obj).TakeDamage(30,10);
+                                    obj.TakeDamage(30,10);
                                 }
                                 if (!(obj is Pickup) && !(obj is Bullet)) posmod = new Vector2((0), (posmod.Y));
                             }
@@ -65,7 +65,7 @@ namespace DriveD
                                 if (obj is Player)
                                 {
                                     if (((Player)obj).Invincible == false)
-                                        ((Player)obj).TakeDamage(30, 10);
+                                        obj.TakeDamage(30, 10);
                                 }
                                 if (!(obj is Pickup) && !(obj is Bullet)) posmod = new Vector2((posmod.X), (0));
                             }
