@@ -605,7 +605,7 @@ namespace DriveD
                     drawRoom();
                     if (drawGrid)
                     {
-                        spriteBatch.Draw(Grid, new Rectangle(32, 32, 1440, 800), Color.White);
+                        spriteBatch.Draw(Grid, BackgroundSize, Color.White);
 
                     }
 

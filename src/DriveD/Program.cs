@@ -5,9 +5,9 @@ namespace DriveD
     public static class Program
     {
         public static Game1 game;
-        /// 
+        /// <summary>
         /// The main entry point for the application.
-        /// 
+        /// </summary>
         [STAThread]
         static void Main()
         {
